@@ -15,6 +15,7 @@ public class MusicController : MonoBehaviour
 		{
 			DontDestroyOnLoad (gameObject);
 			music = this;
+			BackgroundMusic ();
 		} 
 		else if (music != this) 
 		{

@@ -25,6 +25,8 @@ public class VGAdsController : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        if (Input.GetKeyDown(KeyCode.Escape))
+            BackPress();
     }
 
     void BackPress()
