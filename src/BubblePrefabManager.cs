@@ -11,7 +11,7 @@ public class BubblePrefabManager : MonoBehaviour
     public GameObject[] ColorPrefabs;	// the six colour arts
     public GameObject TransparentPrefab;	// 49
     public GameObject[] CreaturePrefabs;	// 50 with arg 0, tagged SGreen, SPink or SBlue
-    public GameObject[] ItemPrefabs;	// 50 with arg 1 to 4, tagged Rainbow, Extend, Pencil, Bomb
+    public GameObject[] ItemPrefabs;	// 50 with arg above 0, tagged Rainbow, Extend, Pencil or Bomb
     public GameObject[] SpecialPrefabs;	// 51 to 64
 
     public GameObject EffBreakBubblePrefabs;
@@ -38,10 +38,11 @@ public class BubblePrefabManager : MonoBehaviour
             return _instance.ColorPrefabs[(id + _instance.colorWarp) % 6];
         if (id == 49)
             return _instance.TransparentPrefab;
-        if (id == 50 && arg == 0)
-            return _instance.CreaturePrefabs[Random.Range(0, _instance.CreaturePrefabs.Length)];
         if (id == 50)
-            return _instance.ItemPrefabs[(arg - 1) % _instance.ItemPrefabs.Length];
+        {
+            GameObject[] kinds = arg == 0 ? _instance.CreaturePrefabs : _instance.ItemPrefabs;
+            return kinds[Random.Range(0, kinds.Length)];
+        }
         return _instance.SpecialPrefabs[id - 51];
     }
 }
