@@ -339,7 +339,7 @@ public class BubbleBoard : MonoBehaviour {
 		rx = x - (1 - (CheckLeftDisplacement (y) ? 0 : 1));
 		ry = y+1;
 		temp = GetBubbleAtGrid (rx, ry);
-		if (temp == null && rx > 0 && -ry < 0) {
+		if (temp == null && rx > 0 && -ry >= 0) {
 			CreateBubbleAt (rx, -ry, color, true);
 		}
 		
@@ -347,7 +347,7 @@ public class BubbleBoard : MonoBehaviour {
 		rx = x + (CheckLeftDisplacement (y) ? 0 : 1);
 		ry = y+1;
 		temp = GetBubbleAtGrid (rx, ry);
-		if (temp == null && rx < 10 && -ry < 0) {
+		if (temp == null && rx < 10 && -ry >= 0) {
 			CreateBubbleAt (rx, -ry, color, true);
 		}
 		

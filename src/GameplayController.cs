@@ -20,7 +20,7 @@ public class GameplayController : MonoBehaviour
     public static float scaleRate = 1f;
     public static float timeCount;
 
-    const float SHOOT_SPEED = 0.25f;	// world units a frame
+    const float SHOOT_SPEED = 0.2f;	// world units a frame, under half a row so a shot stops in the top row
     const float SKILL_STEP = 0.125f;	// gauge filled by each bubble that falls into the dropkill
     const int SKILL_BUBBLE = 64;
 

@@ -29,16 +29,16 @@ public class GameTests
     public void ShotBouncesOffTheWallAndSnapsToTheGrid()
     {
         Play.Game(15, "1 0 0 0 0 0 0 0 0 50");
-        Player.Tap(160, 240);
-        Player.Step();
+        Play.Tap(new Vector3(-1, -1.5f));
         Bubble shot = Play.Gameplay._flyingBubble.Single();
         Assert.True(shot.velocity.x < 0);
         Play.Until(() => shot.velocity.x > 0);
         Assert.Equal(GameplayController.leftWall + Bubble.BUBBLE_RADIUS / 2, shot.transform.position.x, 3);
         Play.Until(() => Play.Gameplay._flyingBubble.Count == 0);
-        Assert.Same(shot, Play.At(shot._positionX, 0));
-        Assert.Equal(shot._positionX * Bubble.BUBBLE_RADIUS, shot.transform.localPosition.x, 3);
-        Assert.Equal(0, shot.transform.localPosition.y, 3);
+        int row = -shot._positionY;
+        Assert.Same(shot, Play.At(shot._positionX, row));
+        Assert.Equal(shot._positionX * Bubble.BUBBLE_RADIUS + row % 2 * Bubble.BUBBLE_RADIUS / 2, shot.transform.localPosition.x, 3);
+        Assert.Equal(-row * (Bubble.BUBBLE_RADIUS - 0.075f), shot.transform.localPosition.y, 3);
         Assert.Equal("14", Play.Gameplay.txtBubble.text);
     }
 
@@ -98,11 +98,10 @@ public class GameTests
     [Fact]
     public void StoryModeBoardDescendsToTheAlertLineAndLoses()
     {
-        MapData.levelData[900] = MapData.Level("1 0 0 0 0 0 0 0 0 50", "1", "1", "1", "1", "1", "1", "1", "1");
-        Play.Game(900, GlobalData.GameMode.STORY_MODE);
+        Play.Game(Play.Level(15, "1 0 0 0 0 0 0 0 0 50", "1", "1", "1", "1", "1", "1", "1", "1"), GlobalData.GameMode.STORY_MODE);
         Assert.False(Play.Gameplay.txtBubble.gameObject.activeSelf);
         float top = Play.Gameplay._board.transform.position.y;
-        Play.Shoot(-1, 0);
+        Play.Shoot(new Vector3(-1, 0));
         Assert.Equal(Play.Gameplay._board.Moves(), Play.Gameplay.movesLeft);
         Assert.True(Play.Gameplay._board.transform.position.y < top);
         Play.Until(() => Play.Gameplay.GameEnded, 30);

@@ -17,9 +17,15 @@ static class Play
     /// <summary>A fresh start from the first scene, then the game scene on a level given as rows of IDs.</summary>
     public static void Game(int moves, params string[] rows)
     {
+        Game(Level(moves, rows));
+    }
+
+    /// <summary>Stores a test level as level 900.</summary>
+    public static int Level(int moves, params string[] rows)
+    {
         MapData.levelData[900] = MapData.Level(rows);
         MapData.moveData[900] = moves;
-        Game(900);
+        return 900;
     }
 
     public static void Game(int level, GlobalData.GameMode mode = GlobalData.GameMode.MOVE_MODE)
@@ -55,21 +61,30 @@ static class Play
         }
     }
 
-    /// <summary>Touches the screen at a world point and waits until the shot has landed on the board.</summary>
-    public static void Shoot(float x, float y)
+    /// <summary>Touches the screen at a world point.</summary>
+    public static void Tap(Vector3 world)
     {
-        Player.Tap(x * 80 + 240, y * 80 + 400);
+        Player.Tap(world.x * 80 + 240, world.y * 80 + 400);
         Player.Step();
+    }
+
+    /// <summary>Shoots at a world point and waits until the shot has landed on the board.</summary>
+    public static void Shoot(Vector3 world)
+    {
+        Tap(world);
         Until(() => Gameplay._flyingBubble.Count == 0);
         Player.Run(0.1f);
     }
 
-    /// <summary>Shoots at the world point of a grid cell.</summary>
-    public static void ShootAt(int column, int row)
+    /// <summary>The world point of a grid cell.</summary>
+    public static Vector3 Cell(int column, int row)
     {
         Vector3 board = Gameplay._board.transform.position;
-        Shoot(board.x + column * Bubble.BUBBLE_RADIUS + (row % 2) * Bubble.BUBBLE_RADIUS / 2, board.y - row * (Bubble.BUBBLE_RADIUS - 0.075f));
+        return new Vector3(board.x + column * Bubble.BUBBLE_RADIUS + (row % 2) * Bubble.BUBBLE_RADIUS / 2, board.y - row * (Bubble.BUBBLE_RADIUS - 0.075f));
     }
 
-    public static bool Active(GameObject go) { return go.activeInHierarchy; }
+    public static void ShootAt(int column, int row)
+    {
+        Shoot(Cell(column, row));
+    }
 }
