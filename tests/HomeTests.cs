@@ -1,0 +1,97 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Threading;
+using Newtonsoft.Json;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class HomeTests
+{
+    static string Answer(string name)
+    {
+        return File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", name + ".json"));
+    }
+
+    [Fact]
+    public void ParseReadsTheAdsServerAnswersAndRefusesBrokenOnes()
+    {
+        Parse parse = new Parse();
+        DataInfo info = parse.GetFullScreen(Answer("get_android_ad"));
+        Assert.Equal("http://ads-server.example/images/fullscreen.png", info.thumbnailUrl);
+        Assert.Equal(2, info.twiter_share.picture.Split(';').Length);
+        MoreVo app = parse.GetMoreApp(Answer("get_more_app"))[1];
+        Assert.Equal(new[] { "Rocket Runner Deluxe Edition", "5", "https://play.google.com/store/apps/details?id=com.example.rocket" }, new[] { app.title, app.star, app.appUrl });
+        Assert.Equal("https://play.google.com/store/apps/details?id=com.example.bubbles", parse.GetRateUrl(Answer("get_vote_url")));
+
+        Assert.Null(parse.GetFullScreen("<html>502 Bad Gateway</html>"));
+        Assert.Null(parse.GetFullScreen("[]"));
+        Assert.ThrowsAny<JsonException>(() => parse.GetMoreApp("{\"title\":"));
+        Assert.Null(parse.GetRateUrl("<html>"));
+    }
+
+    /// <summary>Steps frames, giving the ads-server stand-in real time to answer, until the condition holds.</summary>
+    static void Until(Func<bool> condition)
+    {
+        for (int frame = 0; !condition(); frame++)
+        {
+            Assert.True(frame < 1200, "timed out");
+            Player.Step();
+            Thread.Sleep(5);
+        }
+    }
+
+    [Fact]
+    public void HomeScreenShowsThePromoAndMoreAppsFromTheAdsServerAndTheBackKeyClosesThem()
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        HttpListener server = AdsServer.Start(port);
+        IWebProxy direct = HttpClient.DefaultProxy;
+        HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + port);
+        try
+        {
+            VGAdsController.isFirstTime = false;
+            Play.Start();
+            Assert.True(MusicController.music.audioSource.isPlaying);
+            Until(() => Application.loadedLevelName == "HomeScene" && VGLib.vgLib.MoreApp.Count == 3);
+            Player.Step();
+            VGAdsController home = UnityEngine.Object.FindObjectOfType<VGAdsController>();
+            Assert.True(home.FullScreen.activeSelf);
+            Assert.Equal(80, home.FullScreen.transform.GetChild(0).GetComponent<Image>().sprite.texture.height);
+            Assert.Equal(60, VGLib.vgLib.dataInfo.twiter_share.twitterImage.width);
+
+            home.gameObject.SendMessage("MoreAppShow");
+            Assert.False(MusicController.music.audioSource.isPlaying);
+            Item[] items = null;
+            Until(() => (items = home.MoreApp.GetComponent<MoreApp>().MoreAppItem.Select(i => i.GetComponent<Item>()).ToArray()).Length == 3
+            && items.All(i => i.transform.GetChild(1).name != "Loading"));
+            Assert.Equal(new[] { "Puzzle Garden", "Rocket Runner D...", "Word Hunt" }, items.Select(i => i.Title.text));
+            Assert.Equal(16, items[0].image.sprite.texture.width);
+            items[2].gameObject.SendMessage("ItemClick");
+            Assert.Equal("https://play.google.com/store/apps/details?id=com.example.words", Player.OpenedUrls.Last());
+
+            Player.PressKey(KeyCode.Escape);
+            Player.Step();
+            Assert.False(home.MoreApp.activeSelf);
+            Assert.True(MusicController.music.audioSource.isPlaying);
+            Player.PressKey(KeyCode.Escape);
+            Player.Step();
+            Assert.True(home.FullScreen == null);
+            Player.PressKey(KeyCode.Escape);
+            Player.Step();
+            Assert.True(Player.QuitRequested);
+        }
+        finally
+        {
+            HttpClient.DefaultProxy = direct;
+            server.Stop();
+        }
+    }
+}
