@@ -136,7 +136,7 @@ public static class Scenes
         gameplay.txtBubble = Add<Text>("Moves", null);
         gameplay.txtTarget = Add<Text>("Target", null);
         gameplay.Notice = Make("Notice", 2f, 4.6f);
-        gameplay.DragonPosition = Make("Dog", -2f, -4f, typeof(Animator));
+        gameplay.DragonPosition = Make("Dog", -2f, -4f, typeof(Animator), typeof(DisableAnimation));
         gameplay.DragonPosition.GetComponent<Animator>().state = "DogNormal";
         gameplay.AlertLine = Make("AlertLine", 0f, -2.5f);
         gameplay.Shooter = Make("Shooter", 0f, -3.5f).transform;

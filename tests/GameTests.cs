@@ -55,13 +55,20 @@ public class GameTests
     [Fact]
     public void BubblesCutFromTheCeilingFallAndScoreAtTheDropkill()
     {
-        Play.Game(15, "1 1 0 0 0 0 0 0 0 50", "2");
+        Play.Game(15, "1 1 0 0 0 0 1 1 0 50", "49 0 0 0 0 0 49");
         Bubble hanging = Play.At(0, 1);
         Play.ShootAt(2, 0);
         Assert.DoesNotContain(hanging, Play.Board);
         Play.Until(() => hanging == null);
         Assert.Equal(40 + 100, Play.Manager.CurrentScore);
         Assert.Equal(0.125f, Play.Gameplay.SkillGauge.fillAmount);
+
+        // A later drop starts a new chain: it scores 100 again, not 200.
+        hanging = Play.At(6, 1);
+        Player.Run(0.5f);
+        Play.ShootAt(8, 0);
+        Play.Until(() => hanging == null);
+        Assert.Equal(2 * (40 + 100), Play.Manager.CurrentScore);
     }
 
     [Fact]

@@ -34,14 +34,17 @@ public class HomeTests
         Assert.Null(parse.GetRateUrl("<html>"));
     }
 
-    /// <summary>Steps frames, giving the ads-server stand-in real time to answer, until the condition holds.</summary>
+    /// <summary>
+    /// Steps frames until the condition holds, giving the ads-server stand-in real time to answer: frames
+    /// are paced as the player's while VGLib's four answers are pending.
+    /// </summary>
     static void Until(Func<bool> condition)
     {
         for (int frame = 0; !condition(); frame++)
         {
             Assert.True(frame < 1200, "timed out");
             Player.Step();
-            Thread.Sleep(5);
+            Thread.Sleep(VGLib.vgLib.finishLoadedAds < 4 ? 16 : 2);
         }
     }
 

@@ -81,7 +81,7 @@ public class SpecialTests
         Assert.Equal(64, Play.Gameplay._flyingBubble.Single().ID);
         Play.Until(() => Play.Gameplay.GameEnded);
         Assert.Equal(1, Play.Manager.CurrentDragon);
-        Assert.Empty(Play.Board.Where(b => b.ID == 1));
+        Assert.DoesNotContain(Play.Board, b => b.ID == 1);
     }
 
     [Fact]

@@ -168,7 +168,8 @@ namespace UnityEngine
         {
             Coroutine c = new Coroutine { routine = routine, owner = this };
             Player.coroutines.Add(c);
-            c.Step();
+            try { c.Step(); }
+            catch { Player.coroutines.Remove(c); throw; }
             return c;
         }
 
