@@ -51,7 +51,7 @@ static class Play
     public static List<Bubble> Board { get { return Gameplay._board.getBubbleList().Where(b => b != null).ToList(); } }
     public static Bubble At(int column, int row) { return Board.FirstOrDefault(b => b._positionX == column && b._positionY == -row); }
 
-    /// <summary>Steps frames until the condition holds; fails after the given seconds.</summary>
+    /// <summary>Steps frames until the condition holds; fails after the given seconds, or when a script threw.</summary>
     public static void Until(Func<bool> condition, float seconds = 15)
     {
         for (int frame = 0; !condition(); frame++)
@@ -59,6 +59,7 @@ static class Play
             Assert.True(frame < seconds * 60, "timed out");
             Player.Step();
         }
+        Assert.Equal(0, Player.Errors);
     }
 
     /// <summary>Touches the screen at a world point.</summary>
