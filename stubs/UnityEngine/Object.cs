@@ -36,7 +36,7 @@ namespace UnityEngine
             go.transform.rotation = rotation;
             return go;
         }
-        public static Object FindObjectOfType(Type type) { return Player.Behaviours<Component>(false).FirstOrDefault(type.IsInstanceOfType); }
+        public static Object FindObjectOfType(Type type) { return Player.SceneComponents<Component>(false).FirstOrDefault(type.IsInstanceOfType); }
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
     }
 

@@ -73,11 +73,11 @@ namespace UnityEngine
 
         public static void Step()
         {
-            foreach (MonoBehaviour b in Behaviours<MonoBehaviour>(true).Where(b => !b.started).ToList())
+            foreach (MonoBehaviour b in SceneComponents<MonoBehaviour>(true).Where(b => !b.started).ToList())
             {
                 if (!b.destroyed && b.enabled && b.gameObject.activeInHierarchy) { b.started = true; Send(b, "Start"); }
             }
-            foreach (MonoBehaviour b in Behaviours<MonoBehaviour>(true).Where(b => b.started).ToList())
+            foreach (MonoBehaviour b in SceneComponents<MonoBehaviour>(true).Where(b => b.started).ToList())
             {
                 if (!b.destroyed && b.enabled && b.gameObject.activeInHierarchy) Send(b, "Update");
             }
@@ -104,8 +104,8 @@ namespace UnityEngine
 
         static void Physics()
         {
-            List<Collider2D> colliders = Behaviours<Collider2D>(false).ToList();
-            foreach (Rigidbody2D body in Behaviours<Rigidbody2D>(false).ToList())
+            List<Collider2D> colliders = SceneComponents<Collider2D>(false).ToList();
+            foreach (Rigidbody2D body in SceneComponents<Rigidbody2D>(false).ToList())
             {
                 if (body.isKinematic) continue;
                 body.velocity += new Vector2(0, -9.81f * body.gravityScale * Time.deltaTime);
@@ -127,7 +127,7 @@ namespace UnityEngine
         }
 
         /// <summary>Components of the scene's objects, depth first; only those of active objects unless all is set.</summary>
-        internal static IEnumerable<T> Behaviours<T>(bool all)
+        internal static IEnumerable<T> SceneComponents<T>(bool all)
         {
             return roots.ToList().SelectMany(r => r.transform.Tree())
                 .Where(t => all || t.gameObject.activeInHierarchy)
