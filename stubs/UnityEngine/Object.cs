@@ -25,7 +25,6 @@ namespace UnityEngine
         public static implicit operator bool(Object o) { return !IsNull(o); }
         public override bool Equals(object o) { return ReferenceEquals(this, o); }
         public override int GetHashCode() { return base.GetHashCode(); }
-        public override string ToString() { return name; }
 
         public static void Destroy(Object obj, float t = 0f) { if (!IsNull(obj)) Player.destroyQueue.Add((obj, Time.time + t)); }
         public static void DontDestroyOnLoad(Object obj) { GameObject go = obj as GameObject ?? (obj as Component)?.gameObject; go.transform.root.gameObject.keep = true; }
