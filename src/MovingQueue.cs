@@ -10,46 +10,28 @@ public class MovingQueue : MonoBehaviour
 {
     public IEnumerator tweenTo(Vector3 destination, float duration, Vector3 manipulate = default(Vector3))
     {
-        Vector3 start = transform.position;
-        for (float t = 0; t < duration; t += Time.deltaTime)
-        {
-            transform.position = Path(start, destination, manipulate, t / duration);
-            yield return null;
-        }
-        transform.position = destination;
+        return Tween(transform.position, destination, duration, manipulate, p => transform.position = p);
     }
 
     public IEnumerator scaleTo(Vector3 scale, float duration)
     {
-        Vector3 start = transform.localScale;
-        for (float t = 0; t < duration; t += Time.deltaTime)
-        {
-            transform.localScale = Vector3.Lerp(start, scale, t / duration);
-            yield return null;
-        }
-        transform.localScale = scale;
+        return Tween(transform.localScale, scale, duration, default(Vector3), s => transform.localScale = s);
     }
 
     public void moveToLocal(Vector3 destination, float duration, Vector3 manipulate, Action onDone)
     {
-        StartCoroutine(tweenLocal(destination, duration, manipulate, onDone));
+        StartCoroutine(Tween(transform.localPosition, destination, duration, manipulate, p => transform.localPosition = p, onDone));
     }
 
-    IEnumerator tweenLocal(Vector3 destination, float duration, Vector3 manipulate, Action onDone)
+    static IEnumerator Tween(Vector3 start, Vector3 destination, float duration, Vector3 manipulate, Action<Vector3> set, Action onDone = null)
     {
-        Vector3 start = transform.localPosition;
         for (float t = 0; t < duration; t += Time.deltaTime)
         {
-            transform.localPosition = Path(start, destination, manipulate, t / duration);
+            set(Vector3.Lerp(start, destination, t / duration) + manipulate * (4 * t / duration * (1 - t / duration)));
             yield return null;
         }
-        transform.localPosition = destination;
+        set(destination);
         if (onDone != null)
             onDone();
-    }
-
-    static Vector3 Path(Vector3 start, Vector3 destination, Vector3 manipulate, float t)
-    {
-        return Vector3.Lerp(start, destination, t) + manipulate * (4 * t * (1 - t));
     }
 }
