@@ -167,7 +167,8 @@ public class GameplayController : MonoBehaviour
     }
 
     /// <summary>
-    /// Each move left is shot up as a bonus bubble; the popup waits until they have all fallen.
+    /// Each move left is shot up as a bonus bubble; the popup waits until they, and the bubbles
+    /// dropped at the win, have all fallen. A dropped item only starts to fall after 0.75 s.
     /// </summary>
     IEnumerator ShowWin(int level)
     {
@@ -181,7 +182,8 @@ public class GameplayController : MonoBehaviour
             StartCoroutine(bonus.ShootUp(new Vector2(Random.Range(-100f, 100f), 500f)));
             yield return new WaitForSeconds(0.2f);
         }
-        while (listShootUp.Count > 0)
+        yield return new WaitForSeconds(0.75f);
+        while (listShootUp.Count > 0 || FindObjectsOfType<Rigidbody2D>().Length > 0)
             yield return null;
         int score = GameManager.currentInstance.CurrentScore;
         string key = "HiScore" + level;

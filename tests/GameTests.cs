@@ -88,6 +88,17 @@ public class GameTests
     }
 
     [Fact]
+    public void StoryModeWinScoresTheBubblesThatFallAtTheWin()
+    {
+        Play.Game(Play.Level(15, "2 3 2 3 0 3 2 3 2 3", "0 0 0 0 50 0 0 0 0 0"), GlobalData.GameMode.STORY_MODE);
+        Play.ShootAt(4, 1);
+        Play.Until(() => Play.Scene.WinPopup.activeSelf);
+        Player.Run(3f);
+        Assert.True(Play.Manager.CurrentScore > 0);
+        Assert.Equal(Play.Manager.CurrentScore.ToString(), Play.Scene.txt_WScore.text);
+    }
+
+    [Fact]
     public void RunningOutOfMovesLosesThenPlayOnLeadsToTheLosePopup()
     {
         Play.Game(1, "2 3 0 0 0 0 0 0 0 50");

@@ -37,6 +37,7 @@ namespace UnityEngine
         }
         public static Object FindObjectOfType(Type type) { return Player.SceneComponents<Component>(false).FirstOrDefault(type.IsInstanceOfType); }
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
+        public static T[] FindObjectsOfType<T>() where T : Object { return Player.SceneComponents<T>(false).ToArray(); }
     }
 
     public sealed class GameObject : Object
