@@ -107,8 +107,7 @@ public static class Program
     {
         int dot = classField.LastIndexOf('.');
         string typeName = classField.Substring(0, Math.Max(dot, 0));
-        Type type = typeof(GlobalData).Assembly.GetTypes().Concat(typeof(AudioController).Assembly.GetTypes())
-            .FirstOrDefault(t => t.FullName.Replace('+', '.') == typeName);
+        Type type = typeof(GlobalData).Assembly.GetTypes().FirstOrDefault(t => t.FullName.Replace('+', '.') == typeName);
         FieldInfo field = type?.GetField(classField.Substring(dot + 1), BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
         if (field == null)
         {

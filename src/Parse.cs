@@ -52,18 +52,11 @@ public class Parse
     /// </summary>
     public List<MoreVo> GetMoreApp(string json)
     {
-        return JsonConvert.DeserializeObject<List<MoreVo>>(json) ?? new List<MoreVo>();
+        return JsonConvert.DeserializeObject<List<MoreVo>>(json);
     }
 
     public string GetRateUrl(string json)
     {
-        try
-        {
-            return (string)JObject.Parse(json)["url"];
-        }
-        catch (JsonException)
-        {
-            return null;
-        }
+        return (string)JObject.Parse(json)["url"];
     }
 }

@@ -99,6 +99,15 @@ public class GameTests
     }
 
     [Fact]
+    public void CreatureCutLooseFromTheCeilingWins()
+    {
+        Play.Game(15, "1 1 0 0 0 0 0 0 0 0", "50");
+        Play.ShootAt(2, 0);
+        Assert.True(Play.Gameplay.GameEnded);
+        Play.Until(() => Play.Scene.WinPopup.activeSelf);
+    }
+
+    [Fact]
     public void RunningOutOfMovesLosesThenPlayOnLeadsToTheLosePopup()
     {
         Play.Game(1, "2 3 0 0 0 0 0 0 0 50");

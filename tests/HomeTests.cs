@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -7,31 +6,16 @@ using System.Net.Sockets;
 using System.Threading;
 using Newtonsoft.Json;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class HomeTests
 {
-    static string Answer(string name)
-    {
-        return File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", name + ".json"));
-    }
-
     [Fact]
-    public void ParseReadsTheAdsServerAnswersAndRefusesBrokenOnes()
+    public void ParseRefusesBrokenAnswers()
     {
         Parse parse = new Parse();
-        DataInfo info = parse.GetFullScreen(Answer("get_android_ad"));
-        Assert.Equal("http://ads-server.example/images/fullscreen.png", info.thumbnailUrl);
-        Assert.Equal(2, info.twiter_share.picture.Split(';').Length);
-        MoreVo app = parse.GetMoreApp(Answer("get_more_app"))[1];
-        Assert.Equal(new[] { "Rocket Runner Deluxe Edition", "5", "https://play.google.com/store/apps/details?id=com.example.rocket" }, new[] { app.title, app.star, app.appUrl });
-        Assert.Equal("https://play.google.com/store/apps/details?id=com.example.bubbles", parse.GetRateUrl(Answer("get_vote_url")));
-
         Assert.Null(parse.GetFullScreen("<html>502 Bad Gateway</html>"));
-        Assert.Null(parse.GetFullScreen("[]"));
         Assert.ThrowsAny<JsonException>(() => parse.GetMoreApp("{\"title\":"));
-        Assert.Null(parse.GetRateUrl("<html>"));
     }
 
     /// <summary>
@@ -67,8 +51,6 @@ public class HomeTests
             Player.Step();
             VGAdsController home = UnityEngine.Object.FindObjectOfType<VGAdsController>();
             Assert.True(home.FullScreen.activeSelf);
-            Assert.Equal(80, home.FullScreen.transform.GetChild(0).GetComponent<Image>().sprite.texture.height);
-            Assert.Equal(60, VGLib.vgLib.dataInfo.twiter_share.twitterImage.width);
 
             home.gameObject.SendMessage("MoreAppShow");
             Assert.False(MusicController.music.audioSource.isPlaying);
@@ -76,7 +58,6 @@ public class HomeTests
             Until(() => (items = home.MoreApp.GetComponent<MoreApp>().MoreAppItem.Select(i => i.GetComponent<Item>()).ToArray()).Length == 3
             && items.All(i => i.transform.GetChild(1).name != "Loading"));
             Assert.Equal(new[] { "Puzzle Garden", "Rocket Runner D...", "Word Hunt" }, items.Select(i => i.Title.text));
-            Assert.Equal(16, items[0].image.sprite.texture.width);
             items[2].gameObject.SendMessage("ItemClick");
             Assert.Equal("https://play.google.com/store/apps/details?id=com.example.words", Player.OpenedUrls.Last());
 

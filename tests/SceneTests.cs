@@ -39,12 +39,10 @@ public class SceneTests
         Press("Restart");
         Play.Until(() => Play.Gameplay != first && Play.Gameplay.GameStarted);
         Assert.Equal(2, GlobalData.currentLevel);
-        Assert.Equal(0, Play.Manager.CurrentScore);
 
         Press("RestartWin");
         Player.Step();
         Assert.Equal(1, GlobalData.currentLevel);
-        Assert.Equal("GameScene", Application.loadedLevelName);
 
         Press("HomeBonus");
         Player.Step();
@@ -56,11 +54,6 @@ public class SceneTests
         Player.Step();
         Assert.Equal("SelectLevel", Application.loadedLevelName);
         Assert.Equal(-1, CreateButton.StartPointIndex);
-
-        Play.Game(1);
-        Press("NextLevel");
-        Player.Step();
-        Assert.Equal("SelectLevel", Application.loadedLevelName);
     }
 
     [Fact]

@@ -13,7 +13,7 @@ public static class AdsServer
 
     public static void Main(string[] args)
     {
-        HttpListener listener = Start(int.Parse(args[0]));
+        Start(int.Parse(args[0]));
         Console.WriteLine("ads-server: listening on port " + args[0]);
         Task.Delay(-1).Wait();
     }

@@ -1,16 +1,11 @@
-// Stand-in for the analytics plugin (an analytics service, not rebuilt): each hit is kept and printed,
-// and nothing is sent.
-using System.Collections.Generic;
+// Stand-in for the analytics plugin (an analytics service, not rebuilt): each hit is printed, and
+// nothing is sent.
 using UnityEngine;
 
 public class GoogleAnalyticsV3 : MonoBehaviour
 {
-    [System.NonSerialized]
-    public List<string> hits = new List<string>();
-
     void Hit(string hit)
     {
-        hits.Add(hit);
         Debug.Log("analytics: " + hit);
     }
 

@@ -3,7 +3,7 @@
 using System;
 using UnityEngine;
 
-public enum GoogleGender { Unknown, Male, Female }
+public enum GoogleGender { Male }
 
 public static class GoogleMobileAd
 {

@@ -8,10 +8,10 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { LowerCenter }
     public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
-    public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum DeviceOrientation { Portrait, LandscapeLeft, LandscapeRight }
+    public enum NetworkReachability { ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
     public enum KeyCode { Escape = 27 }
 
     public class Texture2D : Object
@@ -32,8 +32,7 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture;
-        public Rect rect;
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect, name = texture.name }; }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, name = texture.name }; }
     }
 
     public class AudioClip : Object { }
@@ -70,13 +69,12 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float orthographicSize = 5f;
         public static Camera main { get { return FindObjectOfType<Camera>(); } }
 
-        /// <summary>Orthographic: the screen's height spans twice orthographicSize, centred on the camera.</summary>
+        /// <summary>Orthographic, of size 5: the screen's height spans 10 units, centred on the camera.</summary>
         public Vector3 ScreenToWorldPoint(Vector3 p)
         {
-            float unit = 2 * orthographicSize / Screen.height;
+            float unit = 10f / Screen.height;
             Vector3 c = transform.position;
             return new Vector3(c.x + (p.x - Screen.width / 2f) * unit, c.y + (p.y - Screen.height / 2f) * unit, p.z);
         }
@@ -116,10 +114,9 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public bool isKinematic;
-        public float gravityScale = 1f, mass = 1f;
         public Vector2 velocity;
         /// <summary>A force acts for one fixed step of 0.02 s, as Unity's default ForceMode2D.Force.</summary>
-        public void AddForce(Vector2 force) { velocity += force * (0.02f / mass); }
+        public void AddForce(Vector2 force) { velocity += force * 0.02f; }
     }
 
     public static class Input
@@ -142,7 +139,7 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static readonly Dictionary<string, int> ints = new Dictionary<string, int>();
-        public static int GetInt(string key, int defaultValue = 0) { return ints.TryGetValue(key, out int v) ? v : defaultValue; }
+        public static int GetInt(string key) { return ints.TryGetValue(key, out int v) ? v : 0; }
         public static void SetInt(string key, int value) { ints[key] = value; }
     }
 

@@ -22,9 +22,6 @@ namespace UnityEngine
             return ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public static implicit operator bool(Object o) { return !IsNull(o); }
-        public override bool Equals(object o) { return ReferenceEquals(this, o); }
-        public override int GetHashCode() { return base.GetHashCode(); }
 
         public static void Destroy(Object obj, float t = 0f) { if (!IsNull(obj)) Player.destroyQueue.Add((obj, Time.time + t)); }
         public static void DontDestroyOnLoad(Object obj) { GameObject go = obj as GameObject ?? (obj as Component)?.gameObject; go.transform.root.gameObject.keep = true; }
@@ -110,7 +107,6 @@ namespace UnityEngine
         public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
         public Animation animation { get { return gameObject.animation; } }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public Component GetComponent(string type) { return gameObject.GetComponent(type); }
     }
 
     public class Transform : Component, IEnumerable
@@ -134,7 +130,6 @@ namespace UnityEngine
         }
         public Transform parent { get { return _parent; } set { SetParent(value, true); } }
         public Transform root { get { return _parent == null ? this : _parent.root; } }
-        public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 

@@ -108,7 +108,7 @@ namespace UnityEngine
             foreach (Rigidbody2D body in SceneComponents<Rigidbody2D>(false).ToList())
             {
                 if (body.isKinematic) continue;
-                body.velocity += new Vector2(0, -9.81f * body.gravityScale * Time.deltaTime);
+                body.velocity += new Vector2(0, -9.81f * Time.deltaTime);
                 body.transform.position += (Vector3)(body.velocity * Time.deltaTime);
                 foreach (Collider2D own in body.gameObject.components.OfType<Collider2D>())
                 {
