@@ -190,7 +190,7 @@ public class Bubble : MonoBehaviour
 		}
 		for (int i = 0; i < linkedBubble.Count; i++)
 		{
-			if (linkedBubble[i].ID == 52)
+			if (linkedBubble[i] != null && linkedBubble[i].ID == 52)
 			{
 				if (this.ID != 50)
 					StartCoroutine(Defrost(linkedBubble[i]));

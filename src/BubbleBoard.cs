@@ -905,7 +905,7 @@ public class BubbleBoard : MonoBehaviour {
 		if (_bubbleList.Count > 0) {
 			int counter = 0;
 			while (result <= 0 || result >= 7) {
-				result = _bubbleList[UnityEngine.Random.Range(0, _bubbleList.Count-1)].ID;
+				result = _bubbleList[UnityEngine.Random.Range(0, _bubbleList.Count)].ID;
 				counter++;
 				if(counter > 50)
 					break;

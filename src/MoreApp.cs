@@ -70,11 +70,13 @@ public class Item : MonoBehaviour
             Destroy(transform.GetChild(1).gameObject);
             www.Dispose();
         }
+        else
+            www.Dispose();
     }
 
     private string getLimit(string input, int limit)
     {
-        if (input.Length >= limit)
+        if (input.Length > limit)
         {
             int end = limit;
             return input.Substring(0, end) + "...";

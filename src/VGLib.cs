@@ -106,7 +106,7 @@ public class VGLib : MonoBehaviour
                 finishLoadedAds += 1;
             }
 
-            if (dataInfo != null)
+            if (dataInfo != null && dataInfo.twiter_share != null && !String.IsNullOrEmpty(dataInfo.twiter_share.picture))
             {
                 if (dataInfo.twiter_share != null)
                 {
@@ -135,7 +135,7 @@ public class VGLib : MonoBehaviour
 
     IEnumerator IELoadImageFullScreen(string URL)
     {
-        if (URL.LastIndexOf('.') != URL.Length - 4)
+        if (URL.LastIndexOf('.') < URL.LastIndexOf('/'))
             URL = null;
         WWW imgurl = new WWW(URL);
         yield return imgurl;
@@ -150,12 +150,13 @@ public class VGLib : MonoBehaviour
         else
         {
             Debug.Log(imgurl.error);
+            imgurl.Dispose();
         }
     }
 
     IEnumerator IELoadImageAndAddToList(string URL, Texture2D destination)
     {
-        if (URL.LastIndexOf('.') != URL.Length - 4)
+        if (URL.LastIndexOf('.') < URL.LastIndexOf('/'))
             URL = null;
         WWW imgurl = new WWW(URL);
         yield return imgurl;
@@ -170,6 +171,7 @@ public class VGLib : MonoBehaviour
         else
         {
             Debug.Log(imgurl.error);
+            imgurl.Dispose();
             finishLoadedAds += 1;
         }
     }

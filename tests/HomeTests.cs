@@ -1,9 +1,12 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using Newtonsoft.Json;
 using UnityEngine;
 using Xunit;
@@ -32,17 +35,31 @@ public class HomeTests
         }
     }
 
-    [Fact]
-    public void HomeScreenShowsThePromoAndMoreAppsFromTheAdsServerAndTheBackKeyClosesThem()
+    /// <summary>Plays with the given server started on a free port as the game's HTTP proxy.</summary>
+    static void Online(Func<int, HttpListener> serve, Action play)
     {
         TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
         int port = ((IPEndPoint)probe.LocalEndpoint).Port;
         probe.Stop();
-        HttpListener server = AdsServer.Start(port);
+        HttpListener server = serve(port);
         IWebProxy direct = HttpClient.DefaultProxy;
         HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + port);
         try
+        {
+            play();
+        }
+        finally
+        {
+            HttpClient.DefaultProxy = direct;
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void HomeScreenShowsThePromoAndMoreAppsFromTheAdsServerAndTheBackKeyClosesThem()
+    {
+        Online(AdsServer.Start, () =>
         {
             VGAdsController.isFirstTime = false;
             Play.Start();
@@ -71,11 +88,34 @@ public class HomeTests
             Player.PressKey(KeyCode.Escape);
             Player.Step();
             Assert.True(Player.QuitRequested);
-        }
-        finally
+        });
+    }
+
+    [Fact]
+    public void PromoWithAFourLetterImageExtensionAndNoShareSectionLoadsAndIsCounted()
+    {
+        Online(port =>
         {
-            HttpClient.DefaultProxy = direct;
-            server.Stop();
-        }
+            HttpListener server = new HttpListener();
+            server.Prefixes.Add("http://+:" + port + "/");
+            server.Start();
+            Task.Run(async () =>
+            {
+                while (server.IsListening)
+                {
+                    HttpListenerContext context = await server.GetContextAsync();
+                    string path = context.Request.Url.AbsolutePath;
+                    context.Response.OutputStream.Write(path.EndsWith(".jpeg") ? File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "data", "fullscreen.png"))
+                        : Encoding.UTF8.GetBytes(path.EndsWith("get_android_ad") ? "{\"thumbnailUrl\": \"http://ads-server.example/images/promo.jpeg\"}" : "[]"));
+                    context.Response.Close();
+                }
+            });
+            return server;
+        }, () =>
+        {
+            Play.Start();
+            Until(() => VGLib.vgLib.finishLoadedAds == 4);
+            Assert.NotNull(VGLib.vgLib.FullSceenImage);
+        });
     }
 }
