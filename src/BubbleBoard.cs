@@ -323,7 +323,7 @@ public class BubbleBoard : MonoBehaviour {
 		int rx = x-1;
 		int ry = y;
 		temp = GetBubbleAtGrid (rx, ry);
-		if (temp == null && rx > 0) {
+		if (temp == null && rx >= 0) {
 			CreateBubbleAt (rx, -ry, color, true);
 		}
 		
@@ -339,7 +339,7 @@ public class BubbleBoard : MonoBehaviour {
 		rx = x - (1 - (CheckLeftDisplacement (y) ? 0 : 1));
 		ry = y+1;
 		temp = GetBubbleAtGrid (rx, ry);
-		if (temp == null && rx > 0 && -ry >= 0) {
+		if (temp == null && rx >= 0 && -ry >= 0) {
 			CreateBubbleAt (rx, -ry, color, true);
 		}
 		
@@ -355,7 +355,7 @@ public class BubbleBoard : MonoBehaviour {
 		rx = x - (1 - (CheckLeftDisplacement (y) ? 0 : 1));
 		ry = y-1;
 		temp = GetBubbleAtGrid (rx, ry);
-		if (temp == null && rx > 0) {
+		if (temp == null && rx >= 0) {
 			CreateBubbleAt (rx, -ry, color, true);
 		}
 		

@@ -41,13 +41,14 @@ public class SpecialTests
     [Fact]
     public void EggTakesTheShotColourAndFillsItsEmptyNeighbours()
     {
-        Play.Game(15, "1 0 0 53 0 0 0 0 0 50");
-        Bubble egg = Play.At(3, 0);
+        Play.Game(15, "0 53 0 0 0 0 0 1 0 50");
+        Bubble egg = Play.At(1, 0);
         Play.ShootAt(2, 0);
         Play.Until(() => egg.ID == 1);
         Player.Run(0.1f);
-        Assert.Equal(1, Play.At(4, 0).ID);
-        Assert.Equal(1, Play.At(3, 1).ID);
+        Assert.Equal(1, Play.At(0, 0).ID);
+        Assert.Equal(1, Play.At(0, 1).ID);
+        Assert.Equal(1, Play.At(1, 1).ID);
         Assert.DoesNotContain(Play.Board, b => b._positionY > 0);
     }
 
