@@ -106,7 +106,7 @@ public class VGLib : MonoBehaviour
                 finishLoadedAds += 1;
             }
 
-            if (dataInfo != null && dataInfo.twiter_share != null && !String.IsNullOrEmpty(dataInfo.twiter_share.picture))
+            if (dataInfo != null)
             {
                 if (dataInfo.twiter_share != null)
                 {
@@ -118,7 +118,11 @@ public class VGLib : MonoBehaviour
                         String _url = urls[UnityEngine.Random.Range(0, urls.Length)];
                         StartCoroutine(IELoadImageAndAddToList(_url, dataInfo.twiter_share.twitterImage));
                     }
+                    else
+                        finishLoadedAds += 1;
                 }
+                else
+                    finishLoadedAds += 1;
             }
             else
             {
