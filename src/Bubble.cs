@@ -571,10 +571,10 @@ public class Bubble : MonoBehaviour
 	}
 
 	/// <summary>
-	/// dem counts falling bubbles that reach the dropkill trigger, and each one's score grows with
-	/// it.
+	/// dropCount counts falling bubbles that reach the dropkill trigger, and each one's score grows
+	/// with it.
 	/// </summary>
-	public static int dem = 0;
+	public static int dropCount = 0;
 	public static float delayDrop = 0;
 
 	void OnTriggerEnter2D(Collider2D coll)
@@ -615,26 +615,27 @@ public class Bubble : MonoBehaviour
 				BubblePrefabManager._instance.ScoreListDrop.RemoveAt(0);
 			}
 			delayDrop = 0.4f;
-			dem++;
+			dropCount++;
 			int score;
-			// Once a story game has ended, dem is capped at 6 and each drop scores 100·dem + 400,
-			// from 500 up to 1000. Otherwise dem is capped at 10 and each drop scores 100·dem. For
-			// example, the third drop scores 700 in the first case and 300 in the second.
+			// Once a story game has ended, dropCount is capped at 6 and each drop scores
+			// 100·dropCount + 400, from 500 up to 1000. Otherwise dropCount is capped at 10 and each
+			// drop scores 100·dropCount. For example, the third drop scores 700 in the first case and
+			// 300 in the second.
 			if (GlobalData.gameMode == GlobalData.GameMode.STORY_MODE && gameplayController.GameEnded)
 			{
-				if (dem > 6)
+				if (dropCount > 6)
 				{
-					dem = 6;
+					dropCount = 6;
 				}
-				score = dem * 100 + 400;
+				score = dropCount * 100 + 400;
 			}
 			else
 			{
-				if (dem > 10)
+				if (dropCount > 10)
 				{
-					dem = 10;
+					dropCount = 10;
 				}
-				score = dem * 100;
+				score = dropCount * 100;
 			}
 			dropScoreText.transform.GetChild(0).GetComponent<TextMesh>().text = "" + score;
 			GameManager.currentInstance.CurrentScore += score;

@@ -78,7 +78,7 @@ public class GameplayController : MonoBehaviour
         {
             Bubble.delayDrop -= Time.deltaTime;
             if (Bubble.delayDrop <= 0)
-                Bubble.dem = 0;
+                Bubble.dropCount = 0;
         }
         if (!GameStarted || GameEnded || GamePaused)
             return;

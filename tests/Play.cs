@@ -41,7 +41,7 @@ static class Play
     public static void Start()
     {
         Player.Reset();
-        Bubble.dem = 0;
+        Bubble.dropCount = 0;
         Player.Load(Scenes.First);
     }
 
