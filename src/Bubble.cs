@@ -204,12 +204,12 @@ public class Bubble : MonoBehaviour
 	/// </summary>
 	public IEnumerator Defrost(Bubble b)
 	{
-		Animator atnScaleOut = b.transform.GetChild(0).GetComponent<Animator>();
-		if (atnScaleOut != null)
+		Animator breakAnimator = b.transform.GetChild(0).GetComponent<Animator>();
+		if (breakAnimator != null)
 		{
 			AudioController.Play("bluestone");
-			atnScaleOut.enabled = true;
-			atnScaleOut.Play("IceBreak");
+			breakAnimator.enabled = true;
+			breakAnimator.Play("IceBreak");
 			yield return new WaitForSeconds(0.8f);
 			b.SetBubbleColor(this.ID, true, 0);
 		}
@@ -251,23 +251,23 @@ public class Bubble : MonoBehaviour
 				{
 					case "SGreen":
 						isDragon = true;
-						Animator atnScaleOut = ShowingPart.transform.GetChild(1).GetComponent<Animator>();
-						atnScaleOut.enabled = true;
-						atnScaleOut.Play("FrogBreak");
+						Animator breakAnimator = ShowingPart.transform.GetChild(1).GetComponent<Animator>();
+						breakAnimator.enabled = true;
+						breakAnimator.Play("FrogBreak");
 						break;
 
 					case "SPink":
 						isDragon = true;
-						atnScaleOut = ShowingPart.transform.GetChild(1).GetComponent<Animator>();
-						atnScaleOut.enabled = true;
-						atnScaleOut.Play("ChickBreak");
+						breakAnimator = ShowingPart.transform.GetChild(1).GetComponent<Animator>();
+						breakAnimator.enabled = true;
+						breakAnimator.Play("ChickBreak");
 						break;
 
 					case "SBlue":
 						isDragon = true;
-						atnScaleOut = ShowingPart.transform.GetChild(1).GetComponent<Animator>();
-						atnScaleOut.enabled = true;
-						atnScaleOut.Play("MouseBreak");
+						breakAnimator = ShowingPart.transform.GetChild(1).GetComponent<Animator>();
+						breakAnimator.enabled = true;
+						breakAnimator.Play("MouseBreak");
 						break;
 
 					case "Rainbow":
@@ -379,9 +379,9 @@ public class Bubble : MonoBehaviour
 				int score = this.dieDelayCount * 10;
 				scoreText.transform.GetChild(0).GetComponent<TextMesh>().text = score.ToString();
 				scoreText.SetActive(true);
-				Animator ScoreText = scoreText.GetComponent<Animator>();
-				ScoreText.enabled = true;
-				ScoreText.Play("KillScore");
+				Animator scoreAnimator = scoreText.GetComponent<Animator>();
+				scoreAnimator.enabled = true;
+				scoreAnimator.Play("KillScore");
 				GameManager.currentInstance.CurrentScore += score;
 				GameManager.currentInstance.ScoreInOneShoot += score;
 			}
@@ -472,23 +472,23 @@ public class Bubble : MonoBehaviour
 			{
 				case "SGreen":
 					isDragon = true;
-					Animator atnScaleOut = ShowingPart.transform.GetChild(1).GetComponent<Animator>();
-					atnScaleOut.enabled = true;
-					atnScaleOut.Play("FrogBreak");
+					Animator breakAnimator = ShowingPart.transform.GetChild(1).GetComponent<Animator>();
+					breakAnimator.enabled = true;
+					breakAnimator.Play("FrogBreak");
 					break;
 
 				case "SPink":
 					isDragon = true;
-					atnScaleOut = ShowingPart.transform.GetChild(1).GetComponent<Animator>();
-					atnScaleOut.enabled = true;
-					atnScaleOut.Play("ChickBreak");
+					breakAnimator = ShowingPart.transform.GetChild(1).GetComponent<Animator>();
+					breakAnimator.enabled = true;
+					breakAnimator.Play("ChickBreak");
 					break;
 
 				case "SBlue":
 					isDragon = true;
-					atnScaleOut = ShowingPart.transform.GetChild(1).GetComponent<Animator>();
-					atnScaleOut.enabled = true;
-					atnScaleOut.Play("MouseBreak");
+					breakAnimator = ShowingPart.transform.GetChild(1).GetComponent<Animator>();
+					breakAnimator.enabled = true;
+					breakAnimator.Play("MouseBreak");
 					break;
 
 				case "Rainbow":
@@ -641,9 +641,9 @@ public class Bubble : MonoBehaviour
 			GameManager.currentInstance.CurrentScore += score;
 			dropScoreText.transform.position = transform.position + new Vector3(0f, 0.25f, 0f);
 			dropScoreText.SetActive(true);
-			Animator ScoreText = dropScoreText.GetComponent<Animator>();
-			ScoreText.enabled = true;
-			ScoreText.Play("DropScore");
+			Animator scoreAnimator = dropScoreText.GetComponent<Animator>();
+			scoreAnimator.enabled = true;
+			scoreAnimator.Play("DropScore");
 			dropScoreText.GetComponent<Animator>().Play("DropScore");
 			// A bubble shot up is no longer tracked once it reaches the dropkill trigger.
 			if (gameplayController.listShootUp.Contains(this))
