@@ -73,7 +73,7 @@ public class BubbleBoard : MonoBehaviour {
 			if(needUpdateMoving)
 			{
 				if(isDidFinishLoading && !_gameplayController.GamePaused){
-					if ((int)GlobalData.gameMode == 0 || GlobalData.gameMode == GlobalData.GameMode.BONUS_MODE) 
+					if (GlobalData.gameMode == GlobalData.GameMode.MOVE_MODE || GlobalData.gameMode == GlobalData.GameMode.BONUS_MODE) 
 						UpdateMoving();
 					else
 						UpdateMovingStory();
@@ -318,52 +318,46 @@ public class BubbleBoard : MonoBehaviour {
 		int x = bubble._positionX;
 		int y = bubble._positionY;
 		
-		Bubble temp = null;
-		temp = null;
+		Bubble neighbor;
 		int rx = x-1;
 		int ry = y;
-		temp = GetBubbleAtGrid (rx, ry);
-		if (temp == null && rx >= 0) {
+		neighbor = GetBubbleAtGrid (rx, ry);
+		if (neighbor == null && rx >= 0) {
 			CreateBubbleAt (rx, -ry, color, true);
 		}
 		
-		temp = null;
 		rx = x+1;
 		ry = y;
-		temp = GetBubbleAtGrid (rx, ry);
-		if (temp == null && rx < 10) {
+		neighbor = GetBubbleAtGrid (rx, ry);
+		if (neighbor == null && rx < 10) {
 			CreateBubbleAt (rx, -ry, color, true);
 		}
 		
-		temp = null;
 		rx = x - (1 - (CheckLeftDisplacement (y) ? 0 : 1));
 		ry = y+1;
-		temp = GetBubbleAtGrid (rx, ry);
-		if (temp == null && rx >= 0 && -ry >= 0) {
+		neighbor = GetBubbleAtGrid (rx, ry);
+		if (neighbor == null && rx >= 0 && -ry >= 0) {
 			CreateBubbleAt (rx, -ry, color, true);
 		}
 		
-		temp = null;
 		rx = x + (CheckLeftDisplacement (y) ? 0 : 1);
 		ry = y+1;
-		temp = GetBubbleAtGrid (rx, ry);
-		if (temp == null && rx < 10 && -ry >= 0) {
+		neighbor = GetBubbleAtGrid (rx, ry);
+		if (neighbor == null && rx < 10 && -ry >= 0) {
 			CreateBubbleAt (rx, -ry, color, true);
 		}
 		
-		temp = null;
 		rx = x - (1 - (CheckLeftDisplacement (y) ? 0 : 1));
 		ry = y-1;
-		temp = GetBubbleAtGrid (rx, ry);
-		if (temp == null && rx >= 0) {
+		neighbor = GetBubbleAtGrid (rx, ry);
+		if (neighbor == null && rx >= 0) {
 			CreateBubbleAt (rx, -ry, color, true);
 		}
 		
-		temp = null;
 		rx = x + (CheckLeftDisplacement (y) ? 0 : 1);
 		ry = y-1;
-		temp = GetBubbleAtGrid (rx, ry);
-		if (temp == null && rx < 10) {
+		neighbor = GetBubbleAtGrid (rx, ry);
+		if (neighbor == null && rx < 10) {
 			CreateBubbleAt (rx, -ry, color, true);
 		}
 
@@ -643,7 +637,7 @@ public class BubbleBoard : MonoBehaviour {
 		
 		bubble.transform.localPosition = newPos;
 		
-		Bubble _bubble = bubble.GetComponent("Bubble") as Bubble;
+		Bubble _bubble = bubble.GetComponent<Bubble>();
 		if( run == true )
 			_bubble.SetBubbleColor(color, true);
 		else
@@ -669,84 +663,78 @@ public class BubbleBoard : MonoBehaviour {
 	void SetBubbleLink (Bubble bubble){
 		int x = bubble._positionX;
 		int y = bubble._positionY;
-		Bubble temp = null;
-		int rx = -999, ry = -999;
+		Bubble neighbor;
+		int rx, ry;
 
 		// left of bubble
-		temp = null;
 		rx = x-1;
 		ry = y;
-		temp = GetBubbleAtGrid (rx, ry);
-		if (temp != null) {
-			bubble.linkedBubble.Add (temp);
-			if(!temp.linkedBubble.Contains(bubble))
+		neighbor = GetBubbleAtGrid (rx, ry);
+		if (neighbor != null) {
+			bubble.linkedBubble.Add (neighbor);
+			if(!neighbor.linkedBubble.Contains(bubble))
 			{
-				temp.linkedBubble.Add(bubble);
+				neighbor.linkedBubble.Add(bubble);
 			}
 		}
 
 		// right of bubble
-		temp = null;
 		rx = x+1;
 		ry = y;
-		temp = GetBubbleAtGrid (rx, ry);
-		if (temp != null) {
-			bubble.linkedBubble.Add (temp);
-			if(!temp.linkedBubble.Contains(bubble))
+		neighbor = GetBubbleAtGrid (rx, ry);
+		if (neighbor != null) {
+			bubble.linkedBubble.Add (neighbor);
+			if(!neighbor.linkedBubble.Contains(bubble))
 			{
-				temp.linkedBubble.Add(bubble);
+				neighbor.linkedBubble.Add(bubble);
 			}
 		}
 				
-		temp = null;
 		rx = x - (1 - (CheckLeftDisplacement (y) ? 0 : 1));
 		ry = y+1;
-		temp = GetBubbleAtGrid (rx, ry);
-        if(temp != null)
+		neighbor = GetBubbleAtGrid (rx, ry);
+        if(neighbor != null)
         {
-            bubble.linkedBubble.Add (temp);
-            if(!temp.linkedBubble.Contains(bubble))
+            bubble.linkedBubble.Add (neighbor);
+            if(!neighbor.linkedBubble.Contains(bubble))
             {
-                temp.linkedBubble.Add(bubble);
+                neighbor.linkedBubble.Add(bubble);
             }
         }
         
-		temp = null;
 		rx = x + (CheckLeftDisplacement (y) ? 0 : 1);
 		ry = y+1;
-		temp = GetBubbleAtGrid (rx, ry);
-        if(temp != null)
+		neighbor = GetBubbleAtGrid (rx, ry);
+        if(neighbor != null)
         {
-            bubble.linkedBubble.Add (temp);
-            if(!temp.linkedBubble.Contains(bubble))
+            bubble.linkedBubble.Add (neighbor);
+            if(!neighbor.linkedBubble.Contains(bubble))
             {
-                temp.linkedBubble.Add(bubble);
+                neighbor.linkedBubble.Add(bubble);
             }
         }
         
-		temp = null;
 		rx = x - (1 - (CheckLeftDisplacement (y) ? 0 : 1));
 		ry = y-1;
-		temp = GetBubbleAtGrid (rx, ry);
-        if(temp != null)
+		neighbor = GetBubbleAtGrid (rx, ry);
+        if(neighbor != null)
         {
-            bubble.linkedBubble.Add (temp);
-            if(!temp.linkedBubble.Contains(bubble))
+            bubble.linkedBubble.Add (neighbor);
+            if(!neighbor.linkedBubble.Contains(bubble))
             {
-                temp.linkedBubble.Add(bubble);
+                neighbor.linkedBubble.Add(bubble);
             }
         }
         
-		temp = null;
 		rx = x + (CheckLeftDisplacement (y) ? 0 : 1);
 		ry = y-1;
-		temp = GetBubbleAtGrid (rx, ry);
-        if(temp != null)
+		neighbor = GetBubbleAtGrid (rx, ry);
+        if(neighbor != null)
         {
-            bubble.linkedBubble.Add (temp);
-            if(!temp.linkedBubble.Contains(bubble))
+            bubble.linkedBubble.Add (neighbor);
+            if(!neighbor.linkedBubble.Contains(bubble))
             {
-                temp.linkedBubble.Add(bubble);
+                neighbor.linkedBubble.Add(bubble);
             }
         }
 	}
@@ -775,8 +763,7 @@ public class BubbleBoard : MonoBehaviour {
 	}
 	
 	public int Moves(){
-		int move = global::MapData.moveData [GlobalData.currentLevel];
-		return (move);
+		return global::MapData.moveData [GlobalData.currentLevel];
 	}
 
 	public void InitBubbleBoard()
@@ -942,11 +929,10 @@ public class BubbleBoard : MonoBehaviour {
 			{
 				continue;
 			}
-			Vector3 bubbleposy = bubble.transform.position;
-			if(Mathf.Abs(bubbleposy.y - pos.y) < (Bubble.BUBBLE_COLLIDE_RADIUS + reduceY))
+			Vector3 bubblePos = bubble.transform.position;
+			if(Mathf.Abs(bubblePos.y - pos.y) < (Bubble.BUBBLE_COLLIDE_RADIUS + reduceY))
             {
-                Vector3 bubbleposx = bubble.transform.position;
-				if(Mathf.Abs(bubbleposx.x - pos.x) < Bubble.BUBBLE_COLLIDE_RADIUS)
+				if(Mathf.Abs(bubblePos.x - pos.x) < Bubble.BUBBLE_COLLIDE_RADIUS)
 				{
 					if(transparentCheck)
 					{

@@ -76,7 +76,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(); }
-        public Component GetComponent(string type) { return components.FirstOrDefault(c => c.GetType().Name == type); }
         public T AddComponent<T>() where T : Component, new()
         {
             T c = (T)Attach(new T());
