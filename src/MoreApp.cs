@@ -78,8 +78,7 @@ public class Item : MonoBehaviour
     {
         if (input.Length > limit)
         {
-            int end = limit;
-            return input.Substring(0, end) + "...";
+            return input.Substring(0, limit) + "...";
         }
 
         return input;
@@ -107,31 +106,31 @@ public class MoreApp : MonoBehaviour
     public GameObject Container;
     GameObject tmp;
     RectTransform mrect;
-    float dtsize;
+    float contentSize;
     IEnumerator Spawner()
     {
         int count = 8; // At least we have 8 apps :)
         if (count < VGLib.vgLib.MoreApp.Count)
             count = VGLib.vgLib.MoreApp.Count;
-        dtsize = (count / 2 + (count % 2)) * 295; // So we have more scroll :)
+        contentSize = (count / 2 + (count % 2)) * 295; // So we have more scroll :)
         mrect = Container.GetComponent<RectTransform>();
         if (Input.deviceOrientation == DeviceOrientation.LandscapeLeft || Input.deviceOrientation == DeviceOrientation.LandscapeRight) // Orientation = Landscape)
         {
-            mrect.sizeDelta = new Vector2(dtsize - 140, mrect.sizeDelta.y);
-            mrect.anchoredPosition = new Vector2(dtsize / 2, mrect.anchoredPosition.y);
+            mrect.sizeDelta = new Vector2(contentSize - 140, mrect.sizeDelta.y);
+            mrect.anchoredPosition = new Vector2(contentSize / 2, mrect.anchoredPosition.y);
             //Instance appItems
-            int vr = 0;
+            int slot = 0;
 
             for (int i = 0; i < VGLib.vgLib.MoreApp.Count; i++)
             {
                 if (i % 2 == 0)
                 {
-                    InsItemHorizontal(i, vr, ItemPrefab[0], true, 1);
+                    InsItemHorizontal(i, slot, ItemPrefab[0], true, 1);
                 }
                 else
                 {
-                    InsItemHorizontal(i, vr, ItemPrefab[1], true, -1);
-                    vr++;
+                    InsItemHorizontal(i, slot, ItemPrefab[1], true, -1);
+                    slot++;
                 }
 
                 yield return new WaitForEndOfFrame();
@@ -139,21 +138,21 @@ public class MoreApp : MonoBehaviour
         }
         else
         {
-            mrect.sizeDelta = new Vector2(mrect.sizeDelta.x, dtsize + 10); // So we have more scroll :)
-            mrect.anchoredPosition = new Vector2(mrect.anchoredPosition.x, -dtsize / 2 - 140);
+            mrect.sizeDelta = new Vector2(mrect.sizeDelta.x, contentSize + 10); // So we have more scroll :)
+            mrect.anchoredPosition = new Vector2(mrect.anchoredPosition.x, -contentSize / 2 - 140);
             //Instance appItems
-            int vr = 0;
+            int slot = 0;
 
             for (int i = 0; i < VGLib.vgLib.MoreApp.Count; i++)
             {
                 if (i % 2 == 0)
                 {
-                    InsItemVerticle(i, vr, ItemPrefab[0], true, 1);
+                    InsItemVertical(i, slot, ItemPrefab[0], true, 1);
                 }
                 else
                 {
-                    InsItemVerticle(i, vr, ItemPrefab[1], true, -1);
-                    vr++;
+                    InsItemVertical(i, slot, ItemPrefab[1], true, -1);
+                    slot++;
                 }
 
                 yield return new WaitForEndOfFrame();
@@ -161,21 +160,21 @@ public class MoreApp : MonoBehaviour
         }
     }
 
-    void InsItemHorizontal(int index, int d, GameObject prefab, bool b, int hs)
+    void InsItemHorizontal(int index, int slot, GameObject prefab, bool setItem, int side)
     {
         tmp = Instantiate(prefab) as GameObject;
         mrect = tmp.GetComponent<RectTransform>();
         mrect.SetParent(Container.transform, false);
 
-        mrect.anchoredPosition = new Vector2(d * 295, hs * mrect.anchoredPosition.y);
+        mrect.anchoredPosition = new Vector2(slot * 295, side * mrect.anchoredPosition.y);
 
-        if (hs < 0)
+        if (side < 0)
         {
             //adjust height
             mrect.offsetMax = new Vector2(mrect.offsetMax.x, -20);
             mrect.offsetMin = new Vector2(mrect.offsetMin.x, 10);
         }
-        if (b)
+        if (setItem)
         {
             tmp.GetComponent<Item>().SetItem(VGLib.vgLib.MoreApp[index]);
         }
@@ -183,20 +182,20 @@ public class MoreApp : MonoBehaviour
         MoreAppItem.Add(tmp);
     }
 
-    void InsItemVerticle(int index, int d, GameObject prefab, bool b, int hs)
+    void InsItemVertical(int index, int slot, GameObject prefab, bool setItem, int side)
     {
         tmp = Instantiate(prefab) as GameObject;
         mrect = tmp.GetComponent<RectTransform>();
         mrect.SetParent(Container.transform, false);
 
-        mrect.anchoredPosition = new Vector2(hs * mrect.anchoredPosition.x, -d * 295);
+        mrect.anchoredPosition = new Vector2(side * mrect.anchoredPosition.x, -slot * 295);
 
-        if (hs < 0)
+        if (side < 0)
         {
             mrect.offsetMax = new Vector2(-20, mrect.offsetMax.y);
             mrect.offsetMin = new Vector2(10, mrect.offsetMin.y);
         }
-        if (b)
+        if (setItem)
         {
             tmp.GetComponent<Item>().SetItem(VGLib.vgLib.MoreApp[index]);
         }
